@@ -152,7 +152,6 @@ public class InGameController : MonoBehaviour
         HandleonChangeShootSymbol(false);
 
         index = 1;
-        coinsCollected = 0;
         HandleonHealthChange(1f);
         // Must run before the slots loop because it chooses which slotsHolder, Joker or Iron Bat,
         // is used.
@@ -165,8 +164,9 @@ public class InGameController : MonoBehaviour
         // Coins needed per slot, e.g. 30 coins over 5 slots gives 6 coins per slot.
         coinsToAppearSlot = (float)numberOfCoinsToHavePowerUp / slotsHolder.childCount;
 
-        // Shows the initial coin text; note it also counts one coin toward the first slot.
+        // Shows the initial coin text; the coin it counts is taken back, so a round starts at none.
         HandleonCoinCollect(0);
+        coinsCollected = 0;
     }
 
     private void SetupPlayer()

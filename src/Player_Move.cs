@@ -1,6 +1,13 @@
 using UnityEngine;
 using System.Collections;
 
+public delegate void DistanceChanged(float currentDistance);
+public delegate void PlayerDeath(bool overheat);
+public delegate void CoinCollect(int coinType);
+public delegate void HealthChange(float value);
+public delegate void Tutorial();
+public delegate void ReadyForShooting(bool ready);
+
 /// <summary>
 /// Drives the auto-running player: forward speed is set every physics step, and jumping, shooting,
 /// melee, the flying boost, pickups, damage and death are layered on top.
@@ -878,11 +885,6 @@ public class Player_Move : MonoBehaviour {
 		// dead zone
 		if ( trigger.tag == "DeathZone" ) 
 		{
-			// The death count is incremented and saved here and again in PlayerKill, so a fall
-			// into the death zone counts twice.
-			saveController.dieTimes++;
-			saveController.SaveData();
-
 			// Raises the camera 5 units and tilts it 15 degrees over one second as a death view.
 			iTween.MoveTo( cameraTransform.gameObject, iTween.Hash(
 				"y", cameraTransform.localPosition.y + 5,
