@@ -156,6 +156,164 @@ public class JobTests : GameTest
         Assert.Equal("", Icons);
         Assert.Equal("melee", Scenes.ShootSymbol.sprite.name);
     }
+
+    [Fact]
+    public void J09_EnemiesFireAreKilledAndDropAPowerUp()
+    {
+        Boot();
+        Assert.Equal(new[] { 110f, 130f, 160f }, LevelController.enemyList.Select(e => e.GetTransform().position.x));
+        Assert.Same(Scenes.Enemies[0].transform, Player_Move.enemyTarget);
+        Assert.NotEmpty(GameObject.Find("Pool").GetComponentsInChildrenActive<BugBullet>());
+        GameObject.Find("ShieldPowerUp").SetActive(false);
+        RunTo(88);
+        Assert.True(Scenes.Life.fillAmount < 1);
+        var plan = Get<LevelController.PowerUpsProperties>(Scenes.Level, "firstPowerUp");
+        int kills = Get<int>(Scenes.Level, "firstNumberOfEnemyDeathToGivePowerUp");
+        for (int i = 0; i < 1000 && LevelController.enemyList.Count > 3 - kills; i++)
+        {
+            if (Scenes.Buttons["fire"][0].interactable) Engine.Press(KeyCode.X);
+            Frames(1);
+        }
+        float enemyX = Scenes.Enemies[kills - 1].transform.position.x;
+        Assert.Same(Scenes.Enemies[kills].transform, Player_Move.enemyTarget);
+        Frames(3);
+        var drop = Assert.Single(GameObject.Find("Pool").GetComponentsInChildrenActive<PowerUpScript>());
+        Assert.Equal(plan.type, drop.powerUpType);
+        Assert.Equal(enemyX + 7, drop.transform.position.x, 3);
+        Assert.NotEqual(plan.type, Get<LevelController.PowerUpsProperties>(Scenes.Level, "firstPowerUp").type);
+    }
+
+    [Fact]
+    public void J10_FallIntoTheDeathZoneEndsTheRound()
+    {
+        Boot();
+        RunTo(30);
+        Player.transform.position = new Vector3(265, 0, 0);
+        for (int i = 0; i < 300 && !Scenes.ResultPanel.activeSelf; i++) Frames(1);
+        int meters = (int)Player_Move.distanceRun;
+        Assert.Equal(meters + "M", Scenes.ResultMeters.text);
+        Assert.Equal("GAME OVER", Scenes.DeathText.text);
+        Assert.Equal("18", Scenes.ResultCoins.text);
+        Assert.Equal(((int)((Player_Move.distanceRun + 18) / 3f)).ToString(), Scenes.ResultScore.text);
+        Assert.Equal(Save.highScore, Service.scores["Leaderboard"]);
+        Assert.Equal(1, Save.dieTimes);
+        Frames(50);
+        Assert.Equal(1, UM_AdManager.interstitialsShown);
+        Assert.Equal(11f, Scenes.Camera.transform.position.y, 3);
+        Assert.Equal(345f, Scenes.Camera.transform.eulerAngles.x, 1);
+        Assert.Contains("money=18", File.ReadAllText(save));
+        Assert.Contains("dieTimes=1", File.ReadAllText(save));
+    }
+
+    [Fact]
+    public void J11_PauseResumeRestartMenuAndLeaderboard()
+    {
+        Boot();
+        Frames(10);
+        Click("pause");
+        float x = X;
+        Frames(10);
+        Assert.Equal(x, X);
+        Assert.True(Scenes.PausePanel.activeSelf);
+        Click("resume");
+        Frames(10);
+        Assert.True(X > x);
+        var level = Scenes.Level;
+        Click("pause");
+        Click("restart");
+        Assert.False(level);
+        Frames(10);
+        Assert.True(Scenes.Level && X > 1);
+        Click("pause");
+        Click("menu");
+        Assert.Equal("[MainMenu]", Game.Hud());
+        Game.Run("scene PlayScene");
+        Frames(1);
+        Player.transform.position = new Vector3(265, 0, 0);
+        for (int i = 0; i < 300 && !Scenes.ResultPanel.activeSelf; i++) Frames(1);
+        var output = new StringWriter();
+        System.Console.SetOut(output);
+        Click("leaderboard");
+        Assert.Contains("Leaderboard Leaderboard: best " + Save.highScore, output.ToString());
+    }
+
+    [Fact]
+    public void J12_TutorialShowsOnceAndFreezesTheGame()
+    {
+        Boot("");
+        RunTo(7.5f, 100);
+        Assert.True(Scenes.Tutorial.activeSelf);
+        Assert.Equal(0f, Time.timeScale);
+        float x = X;
+        Frames(10);
+        Assert.Equal(x, X);
+        Click("tutorial");
+        Assert.False(Scenes.Tutorial.activeSelf);
+        Frames(10);
+        Assert.True(X > x);
+        Click("pause");
+        Click("restart");
+        RunTo(12);
+        Assert.False(Scenes.Tutorial.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void J13_AchievementsAreSubmittedOnlyOnceConnected()
+    {
+        Boot();
+        Game.Run("achieve Run3000");
+        GameController.loginForAchievements = false;
+        Game.Run("achieve Die50");
+        Assert.Equal(new[] { "Run3000" }, Service.achievements);
+        var output = new StringWriter();
+        System.Console.SetOut(output);
+        Game.Run("achievements");
+        Assert.Contains("Achievements: Run3000", output.ToString());
+    }
+
+    [Fact]
+    public void J14_SceneEffectsAnimate()
+    {
+        Boot();
+        var spin = Scenes.Props["SpinY"].transform;
+        float bounceY = Scenes.Props["Bounce"].transform.position.y, spinY = spin.eulerAngles.y;
+        Frames(25);
+        Assert.Equal(bounceY + 0.5f, Scenes.Props["Bounce"].transform.position.y, 3);
+        Assert.Equal(spinY + 45, spin.eulerAngles.y, 2);
+        var color = Scenes.Props["ColorProp"].GetComponent<Renderer>().sharedMaterial.GetColor("_Color");
+        Assert.True(color.r < 1 && color.g > 0);
+        Assert.InRange(Scenes.Props["FloatProp"].GetComponent<Renderer>().sharedMaterial.GetFloat("_Glow"), 0.4f, 0.6f);
+        var uv = Scenes.Props["UVProp"].GetComponent<Renderer>();
+        Assert.Equal(26 * 0.02f * 0.5f, uv.sharedMaterials[0].GetTextureOffset("_MainTex").x, 3);
+        Assert.NotEqual(0f, uv.materials[0].GetMatrix("_Rotation")[0, 1]);
+        var lightmap = Scenes.Props["UVProp"].GetComponent<LightMapData>();
+        lightmap.GetInfo();
+        Assert.Equal(0, lightmap.m_RendererInfo.lightmapIndex);
+        Assert.Equal(0.25f, lightmap.m_RendererInfo.lightmapOffsetScale.w);
+        Press(KeyCode.X);
+        Assert.Equal("melee", Player.GetComponent<AudioSource>().clip.name);
+        var effect = PoolingController.current.GetEffectObject(ProjectileEffectsOnHit.PlayerBulletHit);
+        effect.SetActive(true);
+        Frames(25);
+        Assert.False(effect.activeSelf);
+    }
+
+    [Fact]
+    public void J15_ProgressSurvivesARestartOfTheProgram()
+    {
+        Boot();
+        Save.currentPlayer = 1;
+        Save.buySomething = 1;
+        Player.transform.position = new Vector3(265, 0, 0);
+        Frames(150);
+        int highScore = Save.highScore;
+        Game.Start(save);
+        Assert.Equal("Joker(Clone)", Player.name);
+        Assert.True(Scenes.Buttons["powerup"][1].gameObject.activeSelf);
+        Assert.Equal((1, 1, 1, 1, highScore), (Save.tutorialSeen, Save.buySomething, Save.dieTimes, Save.currentPlayer, Save.highScore));
+        Assert.True(highScore > 80);
+    }
 }
 
 public static class ComponentQueries
