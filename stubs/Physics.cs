@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's physics (UnityEngine): colliders as world boxes (rotation and
 // scale ignored), rigidbodies with gravity and push-out from solid colliders, Linecast with layer
-// masks, and OnTriggerEnter once when a pair with a trigger starts to overlap.
+// masks, and OnTriggerEnter once, on both sides, when a pair with a trigger (and, as in Unity, a
+// Rigidbody on one side) starts to overlap.
 using System.Collections.Generic;
 using System.Linq;
 

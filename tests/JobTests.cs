@@ -303,6 +303,7 @@ public class JobTests : GameTest
     public void J15_ProgressSurvivesARestartOfTheProgram()
     {
         Boot();
+        RunTo(30);
         Save.currentPlayer = 1;
         Save.buySomething = 1;
         Player.transform.position = new Vector3(265, 0, 0);
@@ -311,7 +312,7 @@ public class JobTests : GameTest
         Game.Start(save);
         Assert.Equal("Joker(Clone)", Player.name);
         Assert.True(Scenes.Buttons["powerup"][1].gameObject.activeSelf);
-        Assert.Equal((1, 1, 1, 1, highScore), (Save.tutorialSeen, Save.buySomething, Save.dieTimes, Save.currentPlayer, Save.highScore));
+        Assert.Equal((1, 1, 1, 1, highScore, 18), (Save.tutorialSeen, Save.buySomething, Save.dieTimes, Save.currentPlayer, Save.highScore, Save.money));
         Assert.True(highScore > 80);
     }
 }
