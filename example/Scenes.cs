@@ -61,7 +61,9 @@ public static class Scenes
 
         SlotsBat = Slots("SlotsIronBat", Obj("PowerUpIronBat", hud.transform));
         SlotsJoker = Slots("SlotsJoker", Obj("PowerUpJoker", hud.transform));
+        // As the editor leaves them: the tutorial and the slots hidden, the power-up buttons off.
         Tutorial = Obj("Tutorial", hud.transform);
+        Tutorial.SetActive(false);
         Icons = Obj("PowerUpIcons", hud.transform).transform;
         var fire = ButtonObj("fire", hud);
         fire.gameObject.AddComponent<Animator>();
@@ -83,7 +85,11 @@ public static class Scenes
             "powerUpsParent", Icons,
             "shootSymbolImage", ShootSymbol = Add<Image>(Obj("ShootSymbol", hud.transform)),
             "meleeIcon", new Sprite("melee"), "shootingIcon", new Sprite("shoot"));
-        foreach (var b in Buttons["powerup"]) b.onClick.AddListener(Hud.ActivatePowerUp);
+        foreach (var b in Buttons["powerup"])
+        {
+            b.interactable = false;
+            b.onClick.AddListener(Hud.ActivatePowerUp);
+        }
         ButtonObj("pause", hud).onClick.AddListener(Level.PauseGame);
         ButtonObj("resume", PausePanel).onClick.AddListener(Level.ResumeGame);
         foreach (var panel in new[] { PausePanel, ResultPanel })
@@ -272,11 +278,11 @@ public static class Scenes
     static Transform Slots(string name, GameObject panel)
     {
         var slots = Obj(name, panel.transform).transform;
-        for (int i = 0; i < 5; i++) Obj("Slot" + i, slots);
+        for (int i = 0; i < 5; i++) Obj("Slot" + i, slots).SetActive(false);
         return slots;
     }
 
-    static Text Text(string name, GameObject parent) => Add<Text>(Obj(name, parent.transform));
+    static Text Text(string name, GameObject parent) => Add<Text>(Obj(name, parent.transform), "text", "0");
 
     static Button ButtonObj(string name, GameObject parent)
     {
