@@ -19,7 +19,7 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public float distance;
-        public Collider collider;
+        internal Collider collider;
 
         public Transform transform => collider == null ? null : collider.transform;
     }
@@ -45,7 +45,7 @@ namespace UnityEngine
 
         internal override Vector3 Center => transform.position + center;
 
-        internal override Vector3 Extents => size / 2;
+        internal override Vector3 Extents => size * 0.5f;
     }
 
     /// <summary>Upright (Y axis) capsule, taken as its bounding box.</summary>
@@ -64,8 +64,8 @@ namespace UnityEngine
     {
         public Vector3 velocity;
         public bool isKinematic;
-        public bool useGravity = true;
-        public float mass = 1;
+        internal bool useGravity = true;
+        internal float mass = 1;
 
         /// <summary>A force over one physics step of 0.02 s.</summary>
         public void AddForce(float x, float y, float z) { velocity += new Vector3(x, y, z) * (0.02f / mass); }
