@@ -135,7 +135,7 @@ public static class Scenes
         Box(deathZone, Vector3.zero, new Vector3(60, 4, 10), true);
         Add<PlayerChaser>(Obj("Chaser", null, -10, 0, 0));
 
-        var bounce = Obj("BounceProp", null, -5, 3, 5);
+        var bounce = Props["Bounce"] = Obj("BounceProp", null, -5, 3, 5);
         Add<Bounce>(bounce, "PointA", Obj("PointA", null, -5, 3, 5).transform, "PointB", Obj("PointB", null, -5, 6, 5).transform, "speed", 1f);
         Add<SpinY>(Props["SpinY"] = Obj("SpinProp", null, 0, 3, 5), "rotationSpeed", 90f);
         Add<ColorPropertyChange>(Painted("ColorProp", "_Color"), "propertyName", "_Color",
@@ -160,7 +160,6 @@ public static class Scenes
             }
         });
         Add<UNOShaderUVAnimate>(uv, "compUNOShaderHelper", helper, "matId", 0);
-        Props["Bounce"] = bounce;
     }
 
     static GameObject Player(string name)

@@ -77,33 +77,41 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>What an Animator or a Material keeps, by kind and name.</summary>
+    class Kept : Dictionary<string, object>
+    {
+        public Kept() { }
+
+        public Kept(Kept source) : base(source) { }
+
+        internal T Get<T>(string key) => TryGetValue(key, out var v) ? (T)v : default;
+    }
+
     public class Animator : Behaviour
     {
-        Dictionary<string, object> kept = new Dictionary<string, object>();
-
-        T Get<T>(string key) => kept.TryGetValue(key, out var v) ? (T)v : default;
+        Kept kept = new Kept();
 
         public void SetBool(string name, bool value) { kept["bool " + name] = value; }
-        public bool GetBool(string name) => Get<bool>("bool " + name);
+        public bool GetBool(string name) => kept.Get<bool>("bool " + name);
         public void SetFloat(string name, float value) { kept["float " + name] = value; }
-        public float GetFloat(string name) => Get<float>("float " + name);
+        public float GetFloat(string name) => kept.Get<float>("float " + name);
         public void SetLayerWeight(int layerIndex, float weight) { kept["layer " + layerIndex] = weight; }
-        public float GetLayerWeight(int layerIndex) => Get<float>("layer " + layerIndex);
+        public float GetLayerWeight(int layerIndex) => kept.Get<float>("layer " + layerIndex);
         public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition) { kept["ikPosition " + goal] = goalPosition; }
-        public Vector3 GetIKPosition(AvatarIKGoal goal) => Get<Vector3>("ikPosition " + goal);
+        public Vector3 GetIKPosition(AvatarIKGoal goal) => kept.Get<Vector3>("ikPosition " + goal);
         public void SetIKRotation(AvatarIKGoal goal, Quaternion goalRotation) { kept["ikRotation " + goal] = goalRotation; }
-        public Quaternion GetIKRotation(AvatarIKGoal goal) => Get<Quaternion>("ikRotation " + goal);
+        public Quaternion GetIKRotation(AvatarIKGoal goal) => kept.Get<Quaternion>("ikRotation " + goal);
         public void SetIKPositionWeight(AvatarIKGoal goal, float value) { kept["ikPositionWeight " + goal] = value; }
-        public float GetIKPositionWeight(AvatarIKGoal goal) => Get<float>("ikPositionWeight " + goal);
+        public float GetIKPositionWeight(AvatarIKGoal goal) => kept.Get<float>("ikPositionWeight " + goal);
         public void SetIKRotationWeight(AvatarIKGoal goal, float value) { kept["ikRotationWeight " + goal] = value; }
-        public float GetIKRotationWeight(AvatarIKGoal goal) => Get<float>("ikRotationWeight " + goal);
+        public float GetIKRotationWeight(AvatarIKGoal goal) => kept.Get<float>("ikRotationWeight " + goal);
     }
 
     /// <summary>A material with the property names its shader has; it keeps the values set on it.</summary>
     public class Material : Object
     {
         HashSet<string> properties;
-        Dictionary<string, object> kept = new Dictionary<string, object>();
+        Kept kept = new Kept();
 
         public Material(string name, params string[] shaderProperties)
         {
@@ -115,20 +123,18 @@ namespace UnityEngine
         {
             name = source.name + " (Instance)";
             properties = source.properties;
-            kept = new Dictionary<string, object>(source.kept);
+            kept = new Kept(source.kept);
         }
-
-        T Get<T>(string key) => kept.TryGetValue(key, out var v) ? (T)v : default;
 
         public bool HasProperty(string name) => properties.Contains(name);
         public void SetColor(string name, Color value) { kept["color " + name] = value; }
-        public Color GetColor(string name) => Get<Color>("color " + name);
+        public Color GetColor(string name) => kept.Get<Color>("color " + name);
         public void SetFloat(string name, float value) { kept["float " + name] = value; }
-        public float GetFloat(string name) => Get<float>("float " + name);
+        public float GetFloat(string name) => kept.Get<float>("float " + name);
         public void SetTextureOffset(string name, Vector2 value) { kept["offset " + name] = value; }
-        public Vector2 GetTextureOffset(string name) => Get<Vector2>("offset " + name);
+        public Vector2 GetTextureOffset(string name) => kept.Get<Vector2>("offset " + name);
         public void SetMatrix(string name, Matrix4x4 value) { kept["matrix " + name] = value; }
-        public Matrix4x4 GetMatrix(string name) => Get<Matrix4x4>("matrix " + name);
+        public Matrix4x4 GetMatrix(string name) => kept.Get<Matrix4x4>("matrix " + name);
     }
 
     public class Renderer : Component
