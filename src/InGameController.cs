@@ -300,9 +300,9 @@ public class InGameController : MonoBehaviour
         coinsText.text = LevelController.coinsPerLevel.ToString();
         coinsCollected++;
 
-        // Each threshold fills one slot, e.g. with 6 per slot at 6, 12, 18 coins; no more than 9
-        // slots are ever charged.
-        if (coinsCollected >= (coinsToAppearSlot * index) && index < 10)
+        // Each threshold fills one slot, e.g. with 6 per slot at 6, 12, 18 coins; no more slots are
+        // charged than the holder has.
+        if (coinsCollected >= (coinsToAppearSlot * index) && index <= slotsHolder.childCount)
         {
             ChargePowerUp();
             index++;

@@ -243,12 +243,13 @@ public class Player_Move : MonoBehaviour {
 
 	IEnumerator InitializeCamera()
 	{
-		cameraTransform = GameObject.Find ("MainCamera").transform;
+		GameObject cameraObject = GameObject.Find ("MainCamera");
 
-		while (cameraTransform == null) {
-			cameraTransform = GameObject.Find ("MainCamera").transform;
+		while (cameraObject == null) {
 			yield return null;
+			cameraObject = GameObject.Find ("MainCamera");
 		}
+		cameraTransform = cameraObject.transform;
 
 	}
 
@@ -497,9 +498,9 @@ public class Player_Move : MonoBehaviour {
 			// With no enemies there is no aim target, so targeting is cleared before shooting
 			// straight ahead.
 			allowToTargeting = false;
+			readyForShooting = false;
 			InstantiatePlayerBullet ();
 
-			readyForShooting = false;
 			TriggerReadyForShootingEvent ( readyForShooting );
 			StartCoroutine ( Reloading () );
 		}
@@ -630,6 +631,7 @@ public class Player_Move : MonoBehaviour {
 
 	void PowerUpFalse()
 	{
+		CancelInvoke( "PowerUpFalse" );
 		powerUpPress = false;
 		invulnerability = false;
 

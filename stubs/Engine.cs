@@ -169,7 +169,7 @@ namespace UnityEngine
 
         internal static void Invoke(MonoBehaviour owner, string method, float delay) { invokes.Add((owner, method, time + delay)); }
 
-        internal static void CancelInvoke(MonoBehaviour owner) { invokes.RemoveAll(i => ReferenceEquals(i.owner, owner)); }
+        internal static void CancelInvoke(MonoBehaviour owner, string method = null) { invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method)); }
 
         internal static void Destroy(Object o)
         {
@@ -449,6 +449,8 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
 
         public void CancelInvoke() { Engine.CancelInvoke(this); }
+
+        public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
     }
 
     public class Transform : Component

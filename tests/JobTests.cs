@@ -101,6 +101,7 @@ public class JobTests : GameTest
     public void J06_CoinsCountByColourAndLightSlots()
     {
         Boot();
+        var red = GameObject.Find("CoinRed");
         RunTo(22.5f);
         Assert.Equal("9", Scenes.Coins.text);
         Assert.Equal("blue coin", Scenes.CoinImage.sprite.name);
@@ -114,6 +115,14 @@ public class JobTests : GameTest
         Assert.Equal("60", Scenes.Coins.text);
         Assert.Equal("5/5", Lit(Scenes.SlotsBat));
         Assert.True(Scenes.Buttons["powerup"][0].interactable);
+        for (int i = 0; i < 6; i++)
+        {
+            red.transform.position = new Vector3(X + 2, 1, 0);
+            red.SetActive(true);
+            RunTo(X + 3);
+        }
+        Assert.Equal("78", Scenes.Coins.text);
+        Assert.Equal("5/5", Lit(Scenes.SlotsBat));
     }
 
     [Fact]
@@ -203,6 +212,20 @@ public class JobTests : GameTest
         Assert.Equal(345f, Scenes.Camera.transform.eulerAngles.x, 1);
         Assert.Contains("money=18", File.ReadAllText(save));
         Assert.Contains("dieTimes=1", File.ReadAllText(save));
+    }
+
+    [Fact]
+    public void J10_DeathCameraFoundWhenItComesAfterThePlayer()
+    {
+        Boot();
+        Engine.RegisterScene("PlayScene", () => { Scenes.PlayScene(); Scenes.Camera.SetActive(false); });
+        Game.Run("scene PlayScene");
+        Frames(5);
+        Scenes.Camera.SetActive(true);
+        Frames(1);
+        Player.transform.position = new Vector3(265, 0, 0);
+        Frames(300);
+        Assert.Equal(11f, Scenes.Camera.transform.position.y, 3);
     }
 
     [Fact]
