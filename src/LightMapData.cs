@@ -16,17 +16,17 @@ public class LightMapData : MonoBehaviour
     }
 
     [SerializeField]
-    public LightMapData.RendererInfo m_RendererInfo;
+    public RendererInfo m_RendererInfo;
 
 
     public void GetInfo()
     {
-        this.m_RendererInfo.renderer = base.GetComponent<Renderer>();
+        m_RendererInfo.renderer = GetComponent<Renderer>();
         // Without a Renderer on this object the info keeps whatever values it already had.
-        if (this.m_RendererInfo.renderer)
+        if (m_RendererInfo.renderer)
         {
-            this.m_RendererInfo.lightmapIndex = this.m_RendererInfo.renderer.lightmapIndex;
-            this.m_RendererInfo.lightmapOffsetScale = this.m_RendererInfo.renderer.lightmapScaleOffset;
+            m_RendererInfo.lightmapIndex = m_RendererInfo.renderer.lightmapIndex;
+            m_RendererInfo.lightmapOffsetScale = m_RendererInfo.renderer.lightmapScaleOffset;
         }
     }
 }
