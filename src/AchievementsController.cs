@@ -11,14 +11,12 @@ public class AchievementsController : MonoBehaviour
     /// </summary>
     public AchievementsController()
     {
-        List<Achievement> _achievementsList = new List<Achievement>();
-        _achievementsList.Add(new Achievement(AchievementName.Run3000, "Run 3000 meters", "ACHIEVEMENT_ID_RUN_3000"));
-        _achievementsList.Add(new Achievement(AchievementName.Run5000, "Run 5000 meters", "ACHIEVEMENT_ID_RUN_5000"));
-        _achievementsList.Add(new Achievement(AchievementName.Coins10000, "Collect 10000 coins", "ACHIEVEMENT_ID_COINS_10000"));
-        _achievementsList.Add(new Achievement(AchievementName.Unlock3, "Unlock 3 players", "ACHIEVEMENT_ID_UNLOCK_3"));
-        _achievementsList.Add(new Achievement(AchievementName.Die50, "Die 50 times", "ACHIEVEMENT_ID_DIE_50"));
-
-        achievementsList = _achievementsList;
+        achievementsList = new List<Achievement>();
+        achievementsList.Add(new Achievement(AchievementName.Run3000, "Run 3000 meters", "ACHIEVEMENT_ID_RUN_3000"));
+        achievementsList.Add(new Achievement(AchievementName.Run5000, "Run 5000 meters", "ACHIEVEMENT_ID_RUN_5000"));
+        achievementsList.Add(new Achievement(AchievementName.Coins10000, "Collect 10000 coins", "ACHIEVEMENT_ID_COINS_10000"));
+        achievementsList.Add(new Achievement(AchievementName.Unlock3, "Unlock 3 players", "ACHIEVEMENT_ID_UNLOCK_3"));
+        achievementsList.Add(new Achievement(AchievementName.Die50, "Die 50 times", "ACHIEVEMENT_ID_DIE_50"));
     }
 
     /// <summary>
