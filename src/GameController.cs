@@ -44,8 +44,8 @@ public class GameController : MonoBehaviour
     private void InitializeController()
     {
         DontDestroyOnLoad(gameObject);
-        // -1 is Unity's SleepTimeout.NeverSleep, keeping the screen on during play.
-        Screen.sleepTimeout = -1;
+        // Keeps the screen on during play.
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         // change resolution on low end devices
         ChangeResolution();
